@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CollectablesCounter : MonoBehaviour
+{
+    Text text;
+    string format;
+    HashSet<ItemCollectable> currentLevelCollected = new HashSet<ItemCollectable> ();
+
+    public void CurrentCollectableActivator (ItemCollectable item)
+    {
+        item.OnItemCollected += (ItemCollectable s) => { UpdateCounter (); };
+    }
+
+    public void CurrentCollectedRegister (ItemCollectable item)
+    {
+        currentLevelCollected.Add (item);
+    }
+
+
+    void Awake()
+    {
+        text = GetComponent<Text> ();
+
+        if (text == null)
+            text = GetComponent<Text> ();
+
+        if (UserProfile.Current.CurrentLevel != null)
+        {
+            format = "{0}/" + UserProfile.Current.CurrentLevel.LevelData.ItemCount;
+            text.text = string.Format (format, UserProfile.Current.CurrentLevel.ItemsCollected.ToString ());
+        }
+
+        UpdateCounter ();
+    }
+
+
+    void UpdateCounter ()
+    {
+        text.text = string.Format (format, (UserProfile.Current.CurrentLevel.ItemsCollected + currentLevelCollected.Count()));
+    }
+
+    public void SaveCurrentCollected()
+    {
+        foreach (var item in currentLevelCollected)
+                UserProfile.Current.CurrentLevel.CollectItem (item.CollectableItemIndex.Value);
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+
+public class RandomBibleVerse : MonoBehaviour {
+	
+	UnityEngine.UI.Text text;
+	
+	[SerializeField]
+	private TextAsset bibleVerseTextFile; //Referenced in the inspector
+	
+	// Use this for initialization
+	void Start () {
+		text = GetComponent<UnityEngine.UI.Text>();
+		
+		text.text = GetRandomVerse();
+		
+        // The verse object removes itself after 10 seconds.
+        Destroy(gameObject, 10);
+	}
+	
+	string GetRandomVerse() 
+	{
+		string verse = String.Empty;
+		string[] lineArray; //used to seperate lines
+		
+		// Splits on newline only, so files with CRLF endings leave a trailing carriage return, and
+		// a trailing newline can yield an empty verse.
+		lineArray = bibleVerseTextFile.text.Split(char.Parse("\n")); //Creates array of strings using \n in your text document
+		verse = lineArray[UnityEngine.Random.Range(0, lineArray.Length)];
+		return verse;
+	}
+}

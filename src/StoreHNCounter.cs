@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class StoreHNCounter : MonoBehaviour
+{
+    Text scoreDisplay;
+
+    // Delay before running the count
+    public float countStartDelay;
+    public float countDuration = 2f;
+    int displayedScore;
+    int startScore;
+    int targetScore;
+
+    /// <summary>
+    /// The counter starts at the saved HN$ balance, or at 0 without a profile.
+    /// </summary>
+    void Awake()
+    {
+
+
+        scoreDisplay = GetComponent<Text>();
+        if (UserProfile.Current != null)
+        {
+            displayedScore = UserProfile.Current.HighCurrencyCount;
+            startScore = displayedScore;
+            scoreDisplay.text = displayedScore.ToString("N0");
+
+        }
+        else
+        {
+            displayedScore = 0;
+            startScore = displayedScore;
+            scoreDisplay.text = displayedScore.ToString("N0");
+        }
+
+    }
+
+    void Update()
+    {
+        scoreDisplay.text = displayedScore.ToString("N0");
+    }
+
+    public void ScoreCountTo(int target)
+    {
+        StartCoroutine("CountTo", target);
+    }
+
+    /// <summary>
+    /// Starting a new count while one is running makes both write displayedScore.
+    /// </summary>
+    IEnumerator CountTo(int target)
+    {
+        // Wait set amount of time before carrying on
+        yield return new WaitForSeconds(countStartDelay);
+        // Update is enabled only while counting, to redraw the value each frame.
+        enabled = true;
+
+        // Move the object over several frames
+        for (float timer = 0; timer < countDuration; timer += Time.deltaTime)
+        {
+            float progress = timer / countDuration;
+            displayedScore = (int)Mathf.Lerp(startScore, target, progress);
+            yield return null;
+        }
+
+        // The next count starts from this target.
+        startScore = target;
+        enabled = false;
+        scoreDisplay.text = target.ToString("N0");
+    }
+
+
+
+}
