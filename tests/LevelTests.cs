@@ -1,0 +1,295 @@
+using System;
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 2 to 6, 11 and 12: the map, the terrain, playing a level and what it saves.</summary>
+public class LevelTests
+{
+	[Fact]
+	public void FinishingALevelRecordsItsSoulsRatingScoreAndItemsAndUnlocksTheNext()
+	{
+		var profile = Play.Begin();
+		Play.Enter(1);
+		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Play.Player).sqrMagnitude).First();
+		Assert.True(Play.WalkTo(() => item.transform.position, () => !item.enabled));
+		Assert.Equal("1/2", Play.Text("ItemCount"));
+		Play.CompleteLevel();
+		int picked = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().Count(i => !i.enabled);
+
+		var level = profile.GetLevelInfo(1);
+		int saved = Play.Level.CountForState(SoulState.Saved);
+		Assert.Equal(saved, level.SoulsSaved);
+		Assert.Equal(saved > 5 ? LevelStatusRating.GoldComplete : saved > 1 ? LevelStatusRating.SilverComplete : LevelStatusRating.Complete, level.StatusRating);
+		Assert.Equal(LevelStatusRating.NotComplete, profile.GetLevelInfo(2).StatusRating);
+		Assert.Equal(0, level.ItemsCollected);
+
+		Play.Click("ContinueButton");
+		Play.Answer(false);
+		Assert.Equal(GameLevel.LastLevelCompleted.TotalScore, level.Scores.Single().Value);
+		Assert.Equal(picked, level.ItemsCollected);
+		Assert.NotEqual(0, GameData.DB.Find<LInfo>(level.Scores[0].LInfoId).ItemMask);
+	}
+
+	[Fact]
+	public void TheMapShowsEachLevelsStatusFillsTheEntryPanelAndEntersTheLevelsMap()
+	{
+		Play.Begin(Scenes.Map, p =>
+		{
+			p.HighCurrencyCount = 1234;
+			p.GetLevelInfo(20).StatusRating = LevelStatusRating.SilverComplete;
+		});
+		Assert.Equal(1234.ToString("N0") + " HN$", Play.Text("HNCount"));
+		Assert.Equal("0 LN$", Play.Text("LNCount"));
+		Assert.True(Play.Get<Button>("Level21Button").interactable);
+		Assert.False(Play.Get<Button>("Level22Button").interactable);
+		var swapper = Play.Get<SpriteSwapper>("Level20Button");
+		Assert.Same(swapper.sprites[(int)LevelStatusRating.SilverComplete], Play.Get<Image>("Level20Button").sprite);
+		Assert.False(Program.Click("Level22Button", System.IO.TextWriter.Null));
+
+		Play.Click("Level21Button");
+		Assert.True(Play.Get<Animator>("LevelEntryPanel").GetBool("Open"));
+		Assert.Equal("BABYLON", Play.Text("LevelNameText"));
+		Assert.Equal("0/8", Play.Text("LevelSoulsText"));
+		Assert.Equal("0/3", Play.Text("LevelItemsText"));
+
+		Play.Click("Star3");
+		Assert.Equal(new[] { true, true, true, false, false }, Enumerable.Range(1, 5).Select(i => Play.Get<Button>("Star" + i).interactable));
+
+		var scroll = Play.Get<ScrollRect>("MapScroll");
+		float lastPlayed = Play.Get<RectTransform>("Level" + (GameLevel.LastLevelCompleted?.LevelInfo.LevelId ?? 1) + "Button").anchoredPosition.y / 1504;
+		Play.Wait(1);
+		Assert.Equal(lastPlayed, scroll.verticalNormalizedPosition, 3);
+		Play.Click("ScrollUpButton");
+		Assert.Equal(Math.Min(1, lastPlayed + 0.1f), scroll.verticalNormalizedPosition, 3);
+		Play.Click("ScrollDownButton");
+		Play.Click("ScrollDownButton");
+		Play.Click("ScrollDownButton");
+		Assert.Equal(0, scroll.verticalNormalizedPosition);
+
+		Play.Click("EnterButton");
+		Assert.Equal(Scenes.Level, Application.loadedLevel);
+		Assert.Equal(21, UserProfile.Current.CurrentLevel.LevelId);
+		Assert.Equal("Meadow", Terrain2D.LevelMap);
+		Assert.Equal(8, Play.Souls.Length);
+	}
+
+	[Fact]
+	public void TheMapImageBecomesTheTileGridAndTheDevilCharsItsPath()
+	{
+		Play.Begin();
+		Play.Enter(1);
+		var terrain = UnityEngine.Object.FindObjectOfType<Terrain2D>();
+		var store = terrain.textureStore;
+		Func<int, int, GameObject> tile = (x, y) => GameObject.Find("Tile" + x + "," + y);
+		Func<int, int, Terrain.Tile> at = (x, y) => tile(x, y).GetComponent<TerrainTile>().TileDefinition;
+
+		Assert.Equal(16 * 14, UnityEngine.Object.FindObjectsOfType<TerrainTile>().Length);
+		Assert.Equal(Terrain.TerrainType.Path, at(5, 3).Type);
+		Assert.Equal(Terrain.TerrainType.Water, at(9, 7).Type);
+		Assert.Equal(Terrain.TerrainType.Sand, at(0, 11).Type);
+		Assert.Equal(Terrain.TerrainType.Grass, at(5, 5).Type);
+		Assert.Equal(Terrain.TerrainType.Sand, at(0, 12).Type);
+		Assert.Equal(1, at(7, 11).SceneryIndex);
+		Assert.Equal(0, at(7, 12).SceneryIndex);
+		Assert.True(terrain.navMeshSurface.built);
+
+		Assert.Same(store.pathTextures.First(p => p.Type == TileCollection.TileType.PathStraight).MainTexture, tile(5, 3).GetComponent<Renderer>().material.mainTexture);
+		Assert.Same(store.pathTextures.First(p => p.Type == TileCollection.TileType.D).MainTexture, tile(13, 3).GetComponent<Renderer>().material.mainTexture);
+		Assert.Same(store.grassTextures.First(p => p.Type == TileCollection.TileType.Filled).MainTexture, tile(5, 6).GetComponent<Renderer>().material.mainTexture);
+		Assert.NotNull(tile(8, 6).GetComponent<SphereCollider>());
+		Assert.NotNull(tile(8, 6).GetComponent<NavMeshObstacle>());
+		Assert.Null(tile(9, 7).GetComponent<SphereCollider>());
+		Assert.Equal(LayerMask.NameToLayer("Water"), tile(9, 7).layer);
+
+		Assert.Equal(6, Play.Souls.Length);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<ItemCollectable>().Length);
+		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Prop(Clone)"));
+		Assert.Contains(Play.Souls, s => (s.transform.position - terrain.GetPosition(at(4, 2))).magnitude < 0.5f);
+
+		var devil = GameObject.Find("Devil");
+		Play.Wait(2);
+		var under = terrain.GetTile(devil.transform.position);
+		Assert.True(under.Charred);
+		Assert.True(at(under.X - 1, under.Y).Charred && at(under.X, under.Y + 1).Charred);
+		Assert.NotNull(store.GetCharredTextureDefinition(under));
+		Assert.Contains(store.charredTextures, p => p.MainTexture == store.GetCharredTextureDefinition(under).Value.Textures.MainTexture);
+	}
+
+	[Fact]
+	public void PlayingALevelGathersSoulsSavesThemAtTheChurchAndEndsAtTheExitGate()
+	{
+		var profile = Play.Begin();
+		Play.Enter(1);
+		var level = Play.Level;
+		var gate = UnityEngine.Object.FindObjectsOfType<ExitGate>();
+		Assert.Empty(gate);
+
+		var camera = Camera.main.transform;
+		Vector3 start = Play.Player, cameraStart = camera.position;
+		Program.Drag(100, 0, 0.5f);
+		Assert.True(Play.Player.x > start.x + 0.5f && Math.Abs(Play.Player.z - start.z) < 0.1f);
+
+		var soul = Play.Souls.OrderBy(s => (s.transform.position - Play.Player).sqrMagnitude).First();
+		Assert.True(Play.WalkTo(() => soul.transform.position, () => soul.soul.CurrentState == SoulState.Collected));
+		Assert.True(soul.Following);
+		Assert.Contains("Following " + level.CountForState(SoulState.Collected), Play.Text("SoulCounter"));
+
+		Assert.True(Play.WalkTo(() => ChurchSingleton.position, () => level.CountForState(SoulState.Saved) > 0, 40));
+		Assert.True(camera.position.z > cameraStart.z);
+		Play.Wait(1.5f);
+		int saved = level.CountForState(SoulState.Saved);
+		Assert.StartsWith("Saved " + saved + "/6", Play.Text("SoulCounter"));
+		Assert.Equal(saved * 100, level.currentScore);
+		Assert.NotEqual("0 HN$", Play.Text("HNCount"));
+		Assert.NotNull(GameObject.Find("ExitGate"));
+		Assert.True(float.Parse(Play.Text("Timer")) < 60);
+
+		Assert.True(Play.WalkTo(() => GameObject.Find("ExitGate").transform.position, () => !level.enabled));
+		Play.Wait(0.1f);
+		var done = GameLevel.LastLevelCompleted;
+		Assert.True(Play.Get<Animator>("ResultsPanel").GetBool("Open"));
+		Assert.Equal("LEVEL COMPLETE!", Play.Text("CompleteStatsTitle"));
+		Assert.Equal(Mathf.RoundToInt(done.TimeRemaining * 56), done.TimeBonus);
+		Assert.Equal(done.SoulsSaved * 100 + done.TimeBonus, done.TotalScore);
+		string nl = Environment.NewLine;
+		Assert.Equal(done.SoulsSaved + " x 100 = " + done.BaseScore.ToString("N0") + " HN$" + nl + done.TimeRemaining.ToString("0.0") + " x 56 = " + done.TimeBonus.ToString("N0") + " HN$" + nl + done.TotalScore.ToString("N0") + " HN$", Play.Text("CompleteStatsCalcs"));
+		Assert.Same(Play.Get<SpriteSwapper>("CompleteRatingImage").sprites[(int)done.CompletionRating], Play.Get<Image>("CompleteRatingImage").sprite);
+		Assert.Null(GameObject.Find("ReplayButton"));
+		Assert.False(Play.Get<Button>("SettingsButton").interactable);
+		Assert.True(PauseBehaviour.GamePaused);
+
+		Play.Click("ContinueButton");
+		Assert.Equal(Scenes.Quiz, Application.loadedLevel);
+		Assert.False(PauseBehaviour.GamePaused);
+	}
+
+	[Fact]
+	public void EquippedSpecialsTakeEffectAndEachButtonWorksOnce()
+	{
+		int[] equipped = { 0, 1, 2, 3, 4, 7, 9, 16, 17, 18 };
+		Play.Begin(Scenes.Map, p =>
+		{
+			p.HighCurrencyCount = 100000;
+			foreach (int special in equipped)
+			{
+				p.PurchaseSpecial(special, false);
+				p.SetSpecialEquipped(special, true);
+			}
+		});
+		Play.Enter(1);
+		var radius = UnityEngine.Object.FindObjectOfType<SanctificationRadius>();
+		var devil = GameObject.Find("Devil");
+		Assert.InRange(radius.Radius, 12, 12.5f);
+		Assert.Equal(2, UnityEngine.Object.FindObjectOfType<ControlInput>().velocityMultiplier);
+		Assert.Equal(10, devil.GetComponentInChildren<SoulCollector>().collectionDelay);
+		Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Arrow(Clone)"));
+
+		float time = Play.Level.timeRemaining;
+		Play.Click("ClockBoostButton");
+		Assert.Equal(time + 20 - Program.FrameTime, Play.Level.timeRemaining, 3);
+		Assert.Null(GameObject.Find("ClockBoostButton"));
+
+		Play.Click("DevilPauseButton");
+		Play.Wait(1);
+		Vector3 held = devil.transform.position;
+		Play.Wait(3.4f);
+		Assert.True((devil.transform.position - held).magnitude < 0.01f);
+		Play.Wait(1.5f);
+		Assert.True((devil.transform.position - held).magnitude > 0.1f);
+
+		float added = radius.addRadius;
+		Play.Click("SoulMagnetButton");
+		Assert.InRange(radius.addRadius - added, 4.9f, 5);
+
+		var soul = Play.Souls.OrderBy(s => (s.transform.position - Play.Player).sqrMagnitude).First();
+		Assert.True(Play.WalkTo(() => soul.transform.position, () => soul.soul.CurrentState == SoulState.Collected));
+		Play.Click("InvisibilityButton");
+		var tracked = devil.GetComponent<SoulTracker>().trackedSoul;
+		Assert.True(tracked == null || tracked.soul.CurrentState == SoulState.Neutral);
+		Play.Click("SoulTransferButton");
+		Assert.True((soul.transform.position - ChurchSingleton.position).magnitude <= 1.01f);
+		Play.Wait(0.2f);
+		Assert.Equal(SoulState.Saved, soul.soul.CurrentState);
+
+		Play.Click("JumpButton");
+		Assert.True((devil.GetComponent<SoulTracker>().HomePosition - Play.Player).magnitude < 0.5f);
+		foreach (var name in new[] { "JumpButton", "SoulMagnetButton", "DevilPauseButton", "SoulTransferButton", "InvisibilityButton" })
+			Assert.Null(GameObject.Find(name));
+	}
+
+	[Fact]
+	public void TheTutorialAndTheSettingsPauseTheGameplayAndASceneLoadClearsThePause()
+	{
+		Play.Begin(Scenes.Map, p => p.GetLevelInfo(1).SoulsSaved = 6);
+		Play.Enter(1, false);
+		Play.Wait(1);
+		Assert.True(PauseBehaviour.GamePaused);
+		Assert.True(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
+		Assert.Equal(1, Play.Get<CanvasGroup>("HowToPlayPanel").alpha);
+		Assert.Equal("HowToPage1", UnityEngine.Object.FindObjectOfType<HowToPlay>().pages.Single(p => p.activeSelf).name);
+		Assert.Null(GameObject.Find("HowToPrevButton"));
+		Play.Click("HowToNextButton");
+		Play.Click("HowToNextButton");
+		Assert.NotNull(GameObject.Find("HowToPage3"));
+		Assert.Null(GameObject.Find("HowToNextButton"));
+		Play.Click("HowToPrevButton");
+		Assert.NotNull(GameObject.Find("HowToPage2"));
+
+		Vector3 start = Play.Player;
+		string timer = Play.Text("Timer");
+		Program.Drag(100, 0, 1);
+		Assert.Equal(start, Play.Player);
+		Assert.Equal(timer, Play.Text("Timer"));
+
+		Play.Click("TutorialCancelButton");
+		Assert.False(PauseBehaviour.GamePaused);
+		Program.Drag(100, 0, 1);
+		Assert.NotEqual(start, Play.Player);
+		Assert.NotEqual(timer, Play.Text("Timer"));
+
+		Play.Click("SettingsButton");
+		Assert.True(Play.Get<Animator>("SettingsPanel").GetBool("Open"));
+		float remaining = Play.Level.timeRemaining;
+		Play.Wait(1);
+		Assert.Equal(remaining, Play.Level.timeRemaining);
+		Play.Click("ResumeButton");
+		Play.Wait(1);
+		Assert.True(Play.Level.timeRemaining < remaining - 0.9f);
+
+		Play.Click("SettingsButton");
+		Play.Click("QuitButton");
+		Assert.True(PauseBehaviour.GamePaused);
+		Play.Enter(2);
+		Assert.False(PauseBehaviour.GamePaused);
+		Assert.False(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
+	}
+
+	[Fact]
+	public void AfterTheLastLevelTheGameCompleteButtonOpensTheHeavenlyGate()
+	{
+		Play.Begin(Scenes.Map, p => p.GetLevelInfo(39).SoulsSaved = 8);
+		Play.Enter(40);
+		Assert.Null(GameObject.Find("GameCompleteButton"));
+		var stairway = GameObject.FindGameObjectWithTag("Stairway");
+		Assert.Null(stairway);
+		Play.CompleteLevel();
+		Play.Wait(0.1f);
+		Assert.Equal("GAME COMPLETE!", Play.Text("CompleteStatsTitle"));
+		Assert.Null(GameObject.Find("ContinueButton"));
+
+		var gate = GameObject.FindGameObjectWithTag("HeavenlyGate");
+		Play.Click("GameCompleteButton");
+		Assert.NotSame(gate.GetComponent<SpriteSwapper>().sprites[0], gate.GetComponent<SpriteRenderer>().sprite);
+		Play.Wait(1.1f);
+		Assert.Same(gate.GetComponent<SpriteSwapper>().sprites[0], gate.GetComponent<SpriteRenderer>().sprite);
+		Assert.NotNull(GameObject.FindGameObjectWithTag("Stairway"));
+		Play.Wait(3.5f);
+		Assert.Equal(1, GameObject.FindGameObjectWithTag("Stairway").GetComponent<Renderer>().material.color.a);
+		Assert.Equal(1, Play.Get<CanvasGroup>("HeavenlyCanvas").alpha);
+		Assert.True(Play.Get<Animator>("GameEndPanel").GetBool("Open"));
+	}
+}
