@@ -292,4 +292,75 @@ public class LevelTests
 		Assert.Equal(1, Play.Get<CanvasGroup>("HeavenlyCanvas").alpha);
 		Assert.True(Play.Get<Animator>("GameEndPanel").GetBool("Open"));
 	}
+
+	[Fact]
+	public void ALevelWhoseTimeRunsOutFailsAndKeepsNothing()
+	{
+		var profile = Play.Begin();
+		Play.Enter(1);
+		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Play.Player).sqrMagnitude).First();
+		Assert.True(Play.WalkTo(() => item.transform.position, () => !item.enabled));
+		Play.Wait(Play.Level.timeRemaining - 10.4f);
+		Assert.Equal(new Color(1, 0, 0), Play.Get<Text>("Timer").color);
+		Assert.True(Play.Get<AudioSource>("Timer").isPlaying);
+
+		Play.Wait(11);
+		Assert.Equal("LEVEL 1 FAILED!", Play.Text("CompleteStatsTitle"));
+		Assert.Equal(LevelStatusRating.NotComplete, GameLevel.LastLevelCompleted.CompletionRating);
+		Assert.Equal(0, GameLevel.LastLevelCompleted.TimeBonus);
+		Assert.Null(GameObject.Find("ContinueButton"));
+		var level = profile.GetLevelInfo(1);
+		Assert.Equal(0, level.SoulsSaved);
+		Assert.Empty(level.Scores);
+		Assert.Equal(0, level.ItemsCollected);
+		Assert.Equal(LevelStatusRating.Inaccessible, profile.GetLevelInfo(2).StatusRating);
+
+		Play.Click("ReplayButton");
+		Assert.Equal(Scenes.Level, Application.loadedLevel);
+		Assert.Equal("60", Play.Text("Timer"));
+		Assert.False(Play.Get<Animator>("ResultsPanel").GetBool("Open"));
+		Play.Click("QuitButton");
+		Assert.Equal(Scenes.Map, Application.loadedLevel);
+	}
+
+	[Fact]
+	public void ThePlayerIsFasterOnPathAndSlowerOnGrassWaterAndCharredGround()
+	{
+		Play.Begin();
+		Play.Enter(1);
+		var terrain = UnityEngine.Object.FindObjectOfType<Terrain2D>();
+		var player = GameObject.Find("Player");
+		Func<int, int, float> run = (x, y) =>
+		{
+			player.transform.position = terrain.GetPosition(terrain.Data.tiles[x, y]);
+			player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+			Play.Wait(0.1f);
+			Program.Drag(100, 0, 0.4f);
+			return player.transform.position.x - terrain.GetPosition(terrain.Data.tiles[x, y]).x;
+		};
+		float path = run(2, 3), grass = run(2, 6), water = run(8, 7);
+		terrain.SetTile(3, 6, true);
+		terrain.SetTile(5, 6, true);
+		float charred = run(2, 6);
+		Assert.True(path > grass * 1.5f, path + " " + grass);
+		Assert.True(grass > water * 1.2f, grass + " " + water);
+		Assert.True(grass > charred * 1.2f, grass + " " + charred);
+	}
+
+	[Fact]
+	public void TheTileMapperTurnsEachNeighbourMaskIntoATileTypeAndATransform()
+	{
+		var mapper = new TileValueMapper(false);
+		Func<int, int[]> map = mask => { var pair = mapper.GetMappedValue(mask); return new[] { pair.Key, pair.Value }; };
+		Assert.Equal(new[] { 0, 0 }, map(0x00));
+		Assert.Equal(new[] { 255, 0 }, map(0xff));
+		Assert.Equal(new[] { 255, 0 }, map(0xaa));
+		Assert.Equal(new[] { 2, 0 }, map(0x02));
+		Assert.Equal(new[] { 2, 4 }, map(0x20));
+		Assert.Equal(new[] { 34, 0 }, map(0x22));
+		Assert.Equal(new[] { 14, 0 }, map(0x0a));
+		Assert.Equal(new[] { 14, 6 }, map(0x28));
+		Assert.Equal(new[] { 62, 0 }, map(0x2a));
+		Assert.All(Enumerable.Range(0, 256), mask => Assert.True(Enum.IsDefined(typeof(TileCollection.TileType), map(mask)[0]), "mask " + mask));
+	}
 }
