@@ -264,7 +264,7 @@ namespace Example
 			var timer = Label("Timer", canvas.transform, "{0}");
 			Add<Outline>(timer.gameObject);
 			Sound(timer.gameObject);
-			Add<TimerDisplay>(timer.gameObject, t => { t.alertColour = new Color(1, 0, 0); t.alertOutline = new Color(1, 1, 1); });
+			var alarm = Add<TimerDisplay>(timer.gameObject, t => { t.alertColour = new Color(1, 0, 0); t.alertOutline = new Color(1, 1, 1); });
 			Add<InGameScoreCounter>(Label("HNCount", canvas.transform, "{0} HN$").gameObject).lnText = Label("LNCount", canvas.transform, "{0} LN$");
 			var items = Node("ItemCountPanel", canvas.transform);
 			Add<Animator>(items);
@@ -273,8 +273,8 @@ namespace Example
 			var settings = Node("SettingsPanel", canvas.transform);
 			var settingsAnimator = Add<Animator>(settings);
 			SoundToggles(settings.transform);
-			Press("ResumeButton", settings.transform, () => { pause.UnPauseLevel(); settingsAnimator.SetBool("Open", false); });
-			Press("SettingsButton", canvas.transform, () => { pause.PauseLevel(); settingsAnimator.SetBool("Open", true); });
+			Press("ResumeButton", settings.transform, () => { pause.UnPauseLevel(); alarm.PlayTimerAudio(); settingsAnimator.SetBool("Open", false); });
+			Press("SettingsButton", canvas.transform, () => { pause.PauseLevel(); alarm.PauseTimerAudio(); settingsAnimator.SetBool("Open", true); });
 
 			BuildPowerUps(canvas.transform);
 			BuildTutorial(canvas.transform, mainCanvas, pause);
