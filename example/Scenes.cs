@@ -74,7 +74,7 @@ namespace Example
 
 		static LoadLevel Loader() { return Add<LoadLevel>(Node("LevelLoader")); }
 
-		static void Music()
+		static void AddMusic()
 		{
 			var music = Node("Music");
 			Sound(music);
@@ -104,7 +104,7 @@ namespace Example
 
 			Serialize(Add<RandomBibleVerse>(Label("BibleVerse", canvas, "").gameObject), "bibleVerseTextFile", Resources.Load<TextAsset>("verses"));
 			Add<SocialBootstrap>(Node("Social"));
-			Music();
+			AddMusic();
 			SoundToggles(canvas);
 
 			Label("HNCount", canvas, "{0} HN$");
@@ -234,7 +234,7 @@ namespace Example
 			var loader = Loader();
 			Add<UnPauseOnSceneLoad>(Node("UnPause"));
 			var pause = Add<PauseTrigger>(Node("PauseTrigger"));
-			Music();
+			AddMusic();
 			var ambience = Node("Ambience");
 			Sound(ambience);
 			Add<AmbientSfxSwapper>(ambience, a => a.ambience = new[]

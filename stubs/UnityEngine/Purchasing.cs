@@ -13,9 +13,7 @@ namespace UnityEngine.Purchasing
 
 	public enum InitializationFailureReason
 	{
-		PurchasingUnavailable,
-		NoProductsAvailable,
-		AppNotKnown
+		PurchasingUnavailable
 	}
 
 	public enum PurchaseProcessingResult
@@ -26,14 +24,7 @@ namespace UnityEngine.Purchasing
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
-		ProductUnavailable,
-		SignatureInvalid,
-		UserCancelled,
-		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		PurchasingUnavailable
 	}
 
 	public class ProductDefinition
@@ -50,12 +41,7 @@ namespace UnityEngine.Purchasing
 		public ProductDefinition definition { get; private set; }
 	}
 
-	public class PurchaseEventArgs
-	{
-		public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
-
-		public Product purchasedProduct { get; private set; }
-	}
+	public class PurchaseEventArgs { }
 
 	public interface IStoreListener
 	{

@@ -170,9 +170,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	/// <summary>Keeps bool and trigger parameters; no states or clips.</summary>

@@ -13,8 +13,6 @@ namespace UnityEngine
 
 	public sealed class LocalUser
 	{
-		public bool authenticated { get { return false; } }
-
 		public void Authenticate(Action<bool> callback) { callback(false); }
 	}
 
