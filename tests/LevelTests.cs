@@ -14,8 +14,7 @@ public class LevelTests
 	{
 		var profile = Play.Begin();
 		Play.Enter(1);
-		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Play.Player).sqrMagnitude).First();
-		Assert.True(Play.WalkTo(() => item.transform.position, () => !item.enabled));
+		Play.PickUpNearestItem();
 		Assert.Equal("1/2", Play.Text("ItemCount"));
 		Play.CompleteLevel();
 		int picked = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().Count(i => !i.enabled);
@@ -298,8 +297,7 @@ public class LevelTests
 	{
 		var profile = Play.Begin();
 		Play.Enter(1);
-		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Play.Player).sqrMagnitude).First();
-		Assert.True(Play.WalkTo(() => item.transform.position, () => !item.enabled));
+		Play.PickUpNearestItem();
 		Play.Wait(Play.Level.timeRemaining - 10.4f);
 		Assert.Equal(new Color(1, 0, 0), Play.Get<Text>("Timer").color);
 		Assert.True(Play.Get<AudioSource>("Timer").isPlaying);

@@ -81,6 +81,12 @@ static class Play
 		return done();
 	}
 
+	public static void PickUpNearestItem()
+	{
+		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Player).sqrMagnitude).First();
+		Assert.True(WalkTo(() => item.transform.position, () => !item.enabled), "no item was picked up");
+	}
+
 	/// <summary>
 	/// Gathers the nearest soul, waits by the church until a soul is saved, then leaves through the
 	/// exit gate, which ends the level.
