@@ -85,7 +85,7 @@ namespace Example
 				output.WriteLine("No active object named " + name);
 				return false;
 			}
-			if (!EventSystem.Press(target))
+			if (!OnScreen(target) || !EventSystem.Press(target))
 			{
 				output.WriteLine(name + " can't be pressed");
 				return false;
@@ -111,10 +111,19 @@ namespace Example
 				Step();
 		}
 
-		/// <summary>What a screen would show: every active text, and where each moving body is.</summary>
+		/// <summary>Off screen: in a closed panel, or under a canvas group at alpha 0.</summary>
+		static bool OnScreen(GameObject go)
+		{
+			for (var t = go.transform; t != null; t = t.parent)
+				if ((t.GetComponent<Panel>() != null && !t.GetComponent<Animator>().GetBool("Open")) || (t.GetComponent<CanvasGroup>() != null && t.GetComponent<CanvasGroup>().alpha == 0))
+					return false;
+			return true;
+		}
+
+		/// <summary>What a screen would show: every text on it, and where each moving body is.</summary>
 		public static void Show(TextWriter output)
 		{
-			foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled))
+			foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && OnScreen(t.gameObject)))
 				output.WriteLine(text.name + ": " + text.text.Replace(Environment.NewLine, " / "));
 			foreach (var body in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
 				output.WriteLine(body.name + " at " + body.transform.position);

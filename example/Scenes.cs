@@ -65,6 +65,13 @@ namespace Example
 
 		static Sprite[] Sprites(int count) { return Enumerable.Range(0, count).Select(i => new Sprite { name = "sprite" + i }).ToArray(); }
 
+		/// <summary>A panel's Animator: the panel is on screen only while its "Open" bool is true.</summary>
+		static Animator PanelAnimator(GameObject go)
+		{
+			Add<Panel>(go);
+			return Add<Animator>(go);
+		}
+
 		static AudioSource Sound(GameObject go) { return Add<AudioSource>(go, a => a.clip = new AudioClip()); }
 
 		static SpriteSwapper Swapper(GameObject go, int sprites)
@@ -119,7 +126,7 @@ namespace Example
 			Press("ScrollDownButton", canvas, () => stepped.ScrollDown());
 
 			var panel = Node("LevelEntryPanel", canvas);
-			var panelAnimator = Add<Animator>(panel);
+			var panelAnimator = PanelAnimator(panel);
 			var enter = Press("EnterButton", panel.transform, null);
 			var enterSwitch = Add<LevelEnterSwitch>(enter.gameObject, e => e.levelBuildNumber = Level);
 			enter.onClick.AddListener(enterSwitch.LoadSelectedLevel);
@@ -271,7 +278,7 @@ namespace Example
 			Add<CollectablesCounter>(Label("ItemCount", items.transform, "").gameObject);
 
 			var settings = Node("SettingsPanel", canvas.transform);
-			var settingsAnimator = Add<Animator>(settings);
+			var settingsAnimator = PanelAnimator(settings);
 			SoundToggles(settings.transform);
 			Press("ResumeButton", settings.transform, () => { pause.UnPauseLevel(); alarm.PlayTimerAudio(); settingsAnimator.SetBool("Open", false); });
 			Press("SettingsButton", canvas.transform, () => { pause.PauseLevel(); alarm.PauseTimerAudio(); settingsAnimator.SetBool("Open", true); });
@@ -406,7 +413,7 @@ namespace Example
 		static void BuildTutorial(Transform canvas, CanvasGroup mainCanvas, PauseTrigger pause)
 		{
 			var panel = Node("HowToPlayPanel", canvas);
-			var animator = Add<Animator>(panel);
+			var animator = PanelAnimator(panel);
 			var show = Add<UIDisplaySwitchNoSwitch>(panel);
 			Add<CanvasGroup>(panel, g => g.alpha = 0);
 			var fader = Add<CanvasFader>(panel, f => f.fadeDuration = 0.5f);
@@ -444,7 +451,7 @@ namespace Example
 			var fader = Add<CanvasFader>(heavenly);
 
 			var end = Node("GameEndPanel", canvas);
-			Add<Animator>(end);
+			PanelAnimator(end);
 			Sound(end);
 			Add<PlaySFX>(end);
 			Add<UIDisplaySwitchNoSwitch>(end);
@@ -455,7 +462,7 @@ namespace Example
 		static void BuildResults(Transform canvas, LoadLevel loader, GameEndSequence end)
 		{
 			var panel = Node("ResultsPanel", canvas);
-			Add<Animator>(panel);
+			PanelAnimator(panel);
 			Add<UIDisplaySwitchNoSwitch>(panel);
 			Label("CompleteStatsTitle", panel.transform, "LEVEL COMPLETE!");
 			Label("CompleteStatsStatic", panel.transform, "Souls saved" + Environment.NewLine + "Time bonus" + Environment.NewLine + "Total");
@@ -517,7 +524,7 @@ namespace Example
 
 			var iap = Add<IAPUtility>(Node("IAPUtility"));
 			var iapPanel = Node("IAPPanel", canvas);
-			var iapAnimator = Add<Animator>(iapPanel);
+			var iapAnimator = PanelAnimator(iapPanel);
 			var iapShow = Add<UIDisplaySwitch>(iapPanel);
 			Add<IAPDisplayPrice>(iapPanel, d => d.displayText = Enumerable.Range(0, 4).Select(i => Label("IAPPrice" + i, iapPanel.transform, "")).ToList());
 			for (int i = 0; i < 4; i++)
@@ -547,5 +554,10 @@ namespace Example
 		}
 
 		#endregion
+	}
+
+	/// <summary>Marks a panel that the game opens and closes with its Animator's "Open" bool.</summary>
+	public class Panel : MonoBehaviour
+	{
 	}
 }

@@ -48,6 +48,11 @@ public class LevelTests
 		var swapper = Play.Get<SpriteSwapper>("Level20Button");
 		Assert.Same(swapper.sprites[(int)LevelStatusRating.SilverComplete], Play.Get<Image>("Level20Button").sprite);
 		Assert.False(Program.Click("Level22Button", System.IO.TextWriter.Null));
+		var output = new System.IO.StringWriter();
+		Assert.False(Program.Click("EnterButton", output));
+		Assert.Equal("EnterButton can't be pressed", output.ToString().Trim());
+		Program.Show(output);
+		Assert.DoesNotContain("LevelNameText", output.ToString());
 
 		Play.Click("Level21Button");
 		Assert.True(Play.Get<Animator>("LevelEntryPanel").GetBool("Open"));
@@ -221,7 +226,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void TheTutorialAndTheSettingsPauseTheGameplayAndASceneLoadClearsThePause()
+	public void TheTutorialAndTheSettingsPauseTheGameplay()
 	{
 		Play.Begin(Scenes.Map, p => p.GetLevelInfo(1).SoulsSaved = 6);
 		Play.Enter(1, false);
@@ -258,13 +263,6 @@ public class LevelTests
 		Play.Click("ResumeButton");
 		Play.Wait(1);
 		Assert.True(Play.Level.timeRemaining < remaining - 0.9f);
-
-		Play.Click("SettingsButton");
-		Play.Click("QuitButton");
-		Assert.True(PauseBehaviour.GamePaused);
-		Play.Enter(2);
-		Assert.False(PauseBehaviour.GamePaused);
-		Assert.False(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
 	}
 
 	[Fact]
@@ -293,7 +291,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ALevelWhoseTimeRunsOutFailsAndKeepsNothing()
+	public void ALevelWhoseTimeRunsOutFailsKeepsNothingAndIsReplayedOrLeftWithThePauseClearedByTheNextLevel()
 	{
 		var profile = Play.Begin();
 		Play.Enter(1);
@@ -316,9 +314,16 @@ public class LevelTests
 		Play.Click("ReplayButton");
 		Assert.Equal(Scenes.Level, Application.loadedLevel);
 		Assert.Equal("60", Play.Text("Timer"));
-		Assert.False(Play.Get<Animator>("ResultsPanel").GetBool("Open"));
+		Assert.False(Program.Click("QuitButton", System.IO.TextWriter.Null));
+		Play.Wait(0.5f);
+		Play.Click("TutorialCancelButton");
+		Play.Wait(61);
+		Assert.True(PauseBehaviour.GamePaused);
 		Play.Click("QuitButton");
 		Assert.Equal(Scenes.Map, Application.loadedLevel);
+		Assert.True(PauseBehaviour.GamePaused);
+		Play.Enter(1);
+		Assert.False(PauseBehaviour.GamePaused);
 	}
 
 	[Fact]

@@ -57,13 +57,16 @@ static class Play
 
 	public static SoulCollectable[] Souls { get { return UnityEngine.Object.FindObjectsOfType<SoulCollectable>(); } }
 
-	/// <summary>From the map: opens the level's panel and enters; the first level's tutorial is closed.</summary>
+	/// <summary>From the map: opens the level's panel and enters; the first level's tutorial is closed once it shows.</summary>
 	public static void Enter(int level, bool closeTutorial = true)
 	{
 		Click("Level" + level + "Button");
 		Click("EnterButton");
 		if (closeTutorial && level == 1)
+		{
+			Wait(0.5f);
 			Click("TutorialCancelButton");
+		}
 	}
 
 	/// <summary>Short drags towards the target until done; false if the time ran out first.</summary>
@@ -89,7 +92,7 @@ static class Play
 
 	/// <summary>
 	/// Gathers the nearest soul, waits by the church until a soul is saved, then leaves through the
-	/// exit gate, which ends the level.
+	/// exit gate, which ends the level and opens the results panel.
 	/// </summary>
 	public static void CompleteLevel()
 	{
@@ -99,6 +102,7 @@ static class Play
 		Assert.True(WalkTo(() => ChurchSingleton.position, () => level.CountForState(SoulState.Saved) > 0, 40), "no soul was saved");
 		var gate = GameObject.Find("ExitGate");
 		Assert.True(WalkTo(() => gate.transform.position, () => !level.enabled), "the exit gate was not reached");
+		Wait(0.1f);
 	}
 
 	/// <summary>Presses the answer that is right, or the first one that is wrong.</summary>
