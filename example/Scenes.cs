@@ -348,7 +348,7 @@ namespace Example
 			Add<Animator>(player);
 			Add<CharacterFlip>(player);
 			var tracker = Add<TileTracker>(Node("PlayerTileTracker", player.transform));
-			Add<ControlInput>(player, c => { c.inputScale = 30; c.tileTracker = tracker; });
+			Add<ControlInput>(player, c => { c.inputScale = 40; c.tileTracker = tracker; });
 
 			var attractor = Node("PlayerAttractor", player.transform);
 			attractor.transform.localScale = Vector3.one * 2;

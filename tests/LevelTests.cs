@@ -174,6 +174,10 @@ public class LevelTests
 	[Fact]
 	public void EquippedSpecialsTakeEffectAndEachButtonWorksOnce()
 	{
+		Play.Begin();
+		Play.Enter(1);
+		float barefoot = Play.DragEastFrom(0, 3, 0.9f);
+
 		int[] equipped = { 0, 1, 2, 3, 4, 7, 9, 16, 17, 18 };
 		Play.Begin(Scenes.Map, p =>
 		{
@@ -188,7 +192,6 @@ public class LevelTests
 		var radius = UnityEngine.Object.FindObjectOfType<SanctificationRadius>();
 		var devil = GameObject.Find("Devil");
 		Assert.InRange(radius.Radius, 12, 12.5f);
-		Assert.Equal(2, UnityEngine.Object.FindObjectOfType<ControlInput>().velocityMultiplier);
 		Assert.Equal(10, devil.GetComponentInChildren<SoulCollector>().collectionDelay);
 		Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name == "Arrow(Clone)"));
 
@@ -223,6 +226,7 @@ public class LevelTests
 		Assert.True((devil.GetComponent<SoulTracker>().HomePosition - Play.Player).magnitude < 0.5f);
 		foreach (var name in new[] { "JumpButton", "SoulMagnetButton", "DevilPauseButton", "SoulTransferButton", "InvisibilityButton" })
 			Assert.Null(GameObject.Find(name));
+		Assert.True(Play.DragEastFrom(0, 3, 0.9f) > barefoot * 1.05f, "the rugged sandals did not speed the player up");
 	}
 
 	[Fact]
@@ -332,19 +336,10 @@ public class LevelTests
 		Play.Begin();
 		Play.Enter(1);
 		var terrain = UnityEngine.Object.FindObjectOfType<Terrain2D>();
-		var player = GameObject.Find("Player");
-		Func<int, int, float> run = (x, y) =>
-		{
-			player.transform.position = terrain.GetPosition(terrain.Data.tiles[x, y]);
-			player.GetComponent<Rigidbody>().velocity = Vector3.zero;
-			Play.Wait(0.1f);
-			Program.Drag(100, 0, 0.4f);
-			return player.transform.position.x - terrain.GetPosition(terrain.Data.tiles[x, y]).x;
-		};
-		float path = run(2, 3), grass = run(2, 6), water = run(8, 7);
+		float path = Play.DragEastFrom(2, 3), grass = Play.DragEastFrom(2, 6), water = Play.DragEastFrom(8, 7);
 		terrain.SetTile(3, 6, true);
 		terrain.SetTile(5, 6, true);
-		float charred = run(2, 6);
+		float charred = Play.DragEastFrom(2, 6);
 		Assert.True(path > grass * 1.5f, path + " " + grass);
 		Assert.True(grass > water * 1.2f, grass + " " + water);
 		Assert.True(grass > charred * 1.2f, grass + " " + charred);

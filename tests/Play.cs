@@ -84,6 +84,18 @@ static class Play
 		return done();
 	}
 
+	/// <summary>From a standstill on that tile, a full drag east for that time; how far east the player got.</summary>
+	public static float DragEastFrom(int x, int y, float seconds = 0.4f)
+	{
+		var terrain = UnityEngine.Object.FindObjectOfType<Terrain2D>();
+		var player = GameObject.Find("Player");
+		player.transform.position = terrain.GetPosition(terrain.Data.tiles[x, y]);
+		player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+		Wait(0.1f);
+		Program.Drag(100, 0, seconds);
+		return player.transform.position.x - terrain.GetPosition(terrain.Data.tiles[x, y]).x;
+	}
+
 	public static void PickUpNearestItem()
 	{
 		var item = UnityEngine.Object.FindObjectsOfType<ItemCollectable>().OrderBy(i => (i.transform.position - Player).sqrMagnitude).First();
