@@ -65,17 +65,16 @@ public class AnswerScanner : MonoBehaviour {
 		{
 			if(go.GetComponent<AnswerReference>() != null)
 			{ 		
-				if( !go.GetComponent<AnswerReference>().correct)
+				if( !go.GetComponent<AnswerReference>().correct && go.GetComponent<UnityEngine.UI.Button>().interactable)
 				{
 					wrongAnswers.Add(go);					
 				}	
 			}
 		}
 		
-		// Keeps drawing random wrong answers until two still-interactable ones are disabled. This
-		// needs at least two interactable wrong answers, each with a Button, or the loop never
-		// ends; with no wrong answers Next(0) returns 0 and indexing the empty list throws.
-		while (chosenAnswers.Count < 2)
+		// Keeps drawing random wrong answers until two still-interactable ones are disabled, or
+		// as many as are left; with none left it does nothing.
+		while (chosenAnswers.Count < Mathf.Min(2, wrongAnswers.Count))
 		{
 			int choice = randomAnswer.Next (wrongAnswers.Count);
 			
@@ -101,15 +100,15 @@ public class AnswerScanner : MonoBehaviour {
 		{
 			if(go.GetComponent<AnswerReference>() != null)
 			{ 		
-				if( !go.GetComponent<AnswerReference>().correct)
+				if( !go.GetComponent<AnswerReference>().correct && go.GetComponent<UnityEngine.UI.Button>().interactable)
 				{
 					wrongAnswers.Add(go);					
 				}	
 			}
 		}
 
-		// Needs at least one interactable wrong answer, otherwise this loop never ends.
-		while (chosenAnswers.Count < 1)
+		// With no interactable wrong answer left it does nothing.
+		while (chosenAnswers.Count < Mathf.Min(1, wrongAnswers.Count))
 		{
 			int choice = randomAnswer.Next (wrongAnswers.Count);
 			

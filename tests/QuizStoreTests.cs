@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Example;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -77,6 +78,17 @@ public class QuizStoreTests
 		Assert.StartsWith("THAT IS THE WRONG ANSWER.", Play.Text("ResultText"));
 		Assert.Equal(total, profile.HighCurrencyCount);
 		Assert.Equal(1, GameLevel.LastLevelCompleted.Multiplier);
+	}
+
+	[Fact]
+	public void AHelperPressedAfterAnotherOnOneQuestionDisablesOnlyTheWrongAnswersLeft()
+	{
+		Play.Begin(Scenes.Quiz);
+		var answers = Object.FindObjectsOfType<AnswerReference>();
+		Play.Click("RemoveOneWrongButton");
+		Play.Wait(0.6f);
+		Assert.True(Task.Run(() => Play.Click("FiftyFiftyButton")).Wait(10000), "the second helper never returned");
+		Assert.All(answers, a => Assert.Equal(a.correct, a.GetComponent<Button>().interactable));
 	}
 
 	[Fact]
