@@ -284,7 +284,7 @@ namespace Example
 			Press("SettingsButton", canvas.transform, () => { pause.PauseLevel(); alarm.PauseTimerAudio(); settingsAnimator.SetBool("Open", true); });
 
 			BuildPowerUps(canvas.transform);
-			BuildTutorial(canvas.transform, mainCanvas, pause);
+			BuildTutorial(canvas.transform, mainCanvas, pause, settings.transform);
 			var end = BuildGameEnd(canvas.transform);
 			BuildResults(canvas.transform, loader, end);
 		}
@@ -410,7 +410,7 @@ namespace Example
 			});
 		}
 
-		static void BuildTutorial(Transform canvas, CanvasGroup mainCanvas, PauseTrigger pause)
+		static void BuildTutorial(Transform canvas, CanvasGroup mainCanvas, PauseTrigger pause, Transform settings)
 		{
 			var panel = Node("HowToPlayPanel", canvas);
 			var animator = PanelAnimator(panel);
@@ -433,6 +433,7 @@ namespace Example
 			var cancel = Press("HowToCloseButton", panel.transform, close).gameObject;
 			var tutorialCancel = Press("TutorialCancelButton", panel.transform, () => { close(); pause.UnPauseLevel(); mainCanvas.blocksRaycasts = true; }).gameObject;
 			tutorialCancel.SetActive(false);
+			Press("HowToPlayButton", settings, () => { cancel.SetActive(true); tutorialCancel.SetActive(false); show.ShowUI(0); fader.CanvasApplyAlpha(1); });
 
 			Add<ShowHowToFirstTime>(Node("HowToFirstTime"), s =>
 			{

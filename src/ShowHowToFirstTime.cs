@@ -15,7 +15,8 @@ public class ShowHowToFirstTime : MonoBehaviour
     PauseTrigger pauseTrigger;
 
     /// <summary>
-    /// Only level 1 queues the tutorial, and a null current level skips it.
+    /// Only level 1 queues the tutorial, while the profile has not seen it; a null current level
+    /// skips it.
     /// </summary>
     void Start()
     {
@@ -23,7 +24,7 @@ public class ShowHowToFirstTime : MonoBehaviour
 
         LevelInfo currentLevel = UserProfile.Current.CurrentLevel;
 
-        if (currentLevel != null && currentLevel.LevelId == 1)
+        if (currentLevel != null && currentLevel.LevelId == 1 && !UserProfile.Current.HasSeenTutorial)
         {
             showHowTo = true;
         }

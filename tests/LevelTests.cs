@@ -230,9 +230,9 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void TheTutorialAndTheSettingsPauseTheGameplay()
+	public void TheTutorialShowsOnFirstEntryAndFromTheSettingsAndBothPauseTheGameplayUntilASceneLoad()
 	{
-		Play.Begin(Scenes.Map, p => p.GetLevelInfo(1).SoulsSaved = 6);
+		Play.Begin();
 		Play.Enter(1, false);
 		Play.Wait(1);
 		Assert.True(PauseBehaviour.GamePaused);
@@ -267,6 +267,22 @@ public class LevelTests
 		Play.Click("ResumeButton");
 		Play.Wait(1);
 		Assert.True(Play.Level.timeRemaining < remaining - 0.9f);
+
+		Play.Click("SettingsButton");
+		Play.Click("HowToPlayButton");
+		Play.Wait(1);
+		Assert.True(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
+		Assert.Equal(1, Play.Get<CanvasGroup>("HowToPlayPanel").alpha);
+		Play.Click("HowToCloseButton");
+		Assert.False(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
+		Play.Click("ResumeButton");
+		Play.Wait(Play.Level.timeRemaining + 0.5f);
+		Play.Click("QuitButton");
+		Assert.True(PauseBehaviour.GamePaused);
+		Play.Enter(1, false);
+		Play.Wait(1);
+		Assert.False(PauseBehaviour.GamePaused);
+		Assert.False(Play.Get<Animator>("HowToPlayPanel").GetBool("Open"));
 	}
 
 	[Fact]
@@ -295,7 +311,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ALevelWhoseTimeRunsOutFailsKeepsNothingAndIsReplayedOrLeftWithThePauseClearedByTheNextLevel()
+	public void ALevelWhoseTimeRunsOutFailsKeepsNothingAndCanBeReplayed()
 	{
 		var profile = Play.Begin();
 		Play.Enter(1);
@@ -318,16 +334,8 @@ public class LevelTests
 		Play.Click("ReplayButton");
 		Assert.Equal(Scenes.Level, Application.loadedLevel);
 		Assert.Equal("60", Play.Text("Timer"));
-		Assert.False(Program.Click("QuitButton", System.IO.TextWriter.Null));
-		Play.Wait(0.5f);
-		Play.Click("TutorialCancelButton");
-		Play.Wait(61);
-		Assert.True(PauseBehaviour.GamePaused);
-		Play.Click("QuitButton");
-		Assert.Equal(Scenes.Map, Application.loadedLevel);
-		Assert.True(PauseBehaviour.GamePaused);
-		Play.Enter(1);
 		Assert.False(PauseBehaviour.GamePaused);
+		Assert.False(Program.Click("QuitButton", System.IO.TextWriter.Null));
 	}
 
 	[Fact]
