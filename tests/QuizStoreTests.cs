@@ -81,13 +81,14 @@ public class QuizStoreTests
 	}
 
 	[Fact]
-	public void AHelperPressedAfterAnotherOnOneQuestionDisablesOnlyTheWrongAnswersLeft()
+	public async Task AHelperPressedAfterAnotherOnOneQuestionDisablesOnlyTheWrongAnswersLeft()
 	{
 		Play.Begin(Scenes.Quiz);
 		var answers = Object.FindObjectsOfType<AnswerReference>();
 		Play.Click("RemoveOneWrongButton");
 		Play.Wait(0.6f);
-		Assert.True(Task.Run(() => Play.Click("FiftyFiftyButton")).Wait(10000), "the second helper never returned");
+		var press = Task.Run(() => Play.Click("FiftyFiftyButton"));
+		Assert.Same(press, await Task.WhenAny(press, Task.Delay(10000)));
 		Assert.All(answers, a => Assert.Equal(a.correct, a.GetComponent<Button>().interactable));
 	}
 
