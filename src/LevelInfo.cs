@@ -277,7 +277,7 @@ public class LevelInfo : DBEntity<LInfo>
 	public static void Load()
 	{
 		TextAsset text = Resources.Load<TextAsset>("levels");
-		var lines = text.text.Split('\n');
+		var lines = text.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
 		foreach(var line in lines)
 		{

@@ -81,7 +81,7 @@ public class QuizQuestion
 		TextAsset text = Resources.Load<TextAsset>("quiz");
 		if(text != null)
 		{
-			var lines = text.text.Split('\n');
+			var lines = text.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
 			foreach(var line in lines)
 			{

@@ -23,9 +23,9 @@ public class RandomBibleVerse : MonoBehaviour {
 		string verse = String.Empty;
 		string[] lineArray; //used to seperate lines
 		
-		// Splits on newline only, so files with CRLF endings leave a trailing carriage return, and
-		// a trailing newline can yield an empty verse.
-		lineArray = bibleVerseTextFile.text.Split(char.Parse("\n")); //Creates array of strings using \n in your text document
+		// Splits on both line ends and drops empty lines, so CRLF files and a trailing newline give
+		// whole verses only.
+		lineArray = bibleVerseTextFile.text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //Creates array of strings using \n in your text document
 		verse = lineArray[UnityEngine.Random.Range(0, lineArray.Length)];
 		return verse;
 	}

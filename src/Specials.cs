@@ -51,7 +51,7 @@ public class Specials
 	public static void Load()
 	{
 		TextAsset text = Resources.Load<TextAsset>("specials");
-		var lines = text.text.Split('\n');
+		var lines = text.text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
 		// Capped at 32 lines because each special occupies one bit of an int mask.
 		for(int i = 0; i < Mathf.Min(32, lines.Length); ++i)
