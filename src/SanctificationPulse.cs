@@ -9,11 +9,13 @@ public class SanctificationPulse : PauseBehaviour
 
 	float t;
     bool reverse = false;
+    float baseScale;
     SpriteRenderer spriteRenderer;
 
     void Awake()
     {        
         spriteRenderer = GetComponent<SpriteRenderer>();
+        baseScale = transform.localScale.x;
         // Converts the factor into world units from the starting scale, so it is applied once
         // only.
         scalePulseFactor = transform.localScale.x * scalePulseFactor;
@@ -33,9 +35,8 @@ public class SanctificationPulse : PauseBehaviour
 
         t += (Time.deltaTime / (pulseRate * 2)) * (reverse ? -1 : 1);
 
-        // The offset is added to the current scale each frame, so the size accumulates rather than
-        // returning to a fixed base.
-        var scale = transform.localScale.x + Mathf.Lerp(-scalePulseFactor, scalePulseFactor, t);
+        // The offset is taken from the starting scale, so the size pulses around it.
+        var scale = baseScale + Mathf.Lerp(-scalePulseFactor, scalePulseFactor, t);
         transform.localScale = Vector3.one * scale;
         var alpha = spriteRenderer.color;
         alpha.a = Mathf.Lerp(1, 1 - alphaPulseFactor, t);           

@@ -110,7 +110,7 @@ public class SoulTracker : PauseBehaviour, ISoulCounter {
 			// If we're going home, decrement traveled distance counter and
 			// start tracking again when it's 0.
 			if (trackedSoul == null) {
-				homeDistanceCounter -= target.magnitude;
+				homeDistanceCounter -= speed * Time.fixedDeltaTime;
 				if (homeDistanceCounter <= 0f) {
 					TrackNearest ();
 				}

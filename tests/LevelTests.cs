@@ -136,6 +136,12 @@ public class LevelTests
 		Vector3 start = Play.Player, cameraStart = camera.position;
 		Program.Drag(100, 0, 0.5f);
 		Assert.True(Play.Player.x > start.x + 0.5f && Math.Abs(Play.Player.z - start.z) < 0.1f);
+		var pulse = GameObject.Find("SanctificationPulse").transform;
+		for (int frame = 0; frame < 30; frame++)
+		{
+			Play.Wait(Program.FrameTime);
+			Assert.InRange(pulse.localScale.x, 1.8f, 2.2f);
+		}
 
 		var soul = Play.Souls.OrderBy(s => (s.transform.position - Play.Player).sqrMagnitude).First();
 		Assert.True(Play.WalkTo(() => soul.transform.position, () => soul.soul.CurrentState == SoulState.Collected));
@@ -169,6 +175,22 @@ public class LevelTests
 		Play.Click("ContinueButton");
 		Assert.Equal(Scenes.Quiz, Application.loadedLevel);
 		Assert.False(PauseBehaviour.GamePaused);
+	}
+
+	[Fact]
+	public void TheDevilHeadsHomeAfterTheSoulItHuntsIsSavedThenHuntsAgain()
+	{
+		Play.Begin();
+		Play.Enter(1);
+		var devil = GameObject.Find("Devil").GetComponent<SoulTracker>();
+		Play.Wait(2);
+		float away = (devil.transform.position - devil.HomePosition).magnitude;
+		devil.trackedSoul.soul.CurrentState = SoulState.Saved;
+		Play.Wait(0.5f);
+		Assert.Null(devil.trackedSoul);
+		Assert.True((devil.transform.position - devil.HomePosition).magnitude < away);
+		Play.Wait(0.5f);
+		Assert.NotNull(devil.trackedSoul);
 	}
 
 	[Fact]
