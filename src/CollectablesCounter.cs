@@ -39,7 +39,9 @@ public class CollectablesCounter : MonoBehaviour
 
     void UpdateCounter ()
     {
-        text.text = string.Format (format, (UserProfile.Current.CurrentLevel.ItemsCollected + currentLevelCollected.Count()));
+        // Without a current level there is no total to count against, so the text is left as it is.
+        if (UserProfile.Current.CurrentLevel != null)
+            text.text = string.Format (format, (UserProfile.Current.CurrentLevel.ItemsCollected + currentLevelCollected.Count()));
     }
 
     public void SaveCurrentCollected()

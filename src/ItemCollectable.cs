@@ -32,11 +32,11 @@ public class ItemCollectable : Collectable
         List<ItemCollectable> allCollectables = this.allCollectables.ToList();
         allCollectables.Sort((x, y) =>
         {
-            // Ceiling rounding means items closer than one unit on x are ordered by z; indices
-            // depend on positions, so moving an item can renumber saved items.
-            int dx = Mathf.CeilToInt(x.transform.position.x - y.transform.position.x);
+            // Each position is rounded up to whole units, so items in the same column on x are
+            // ordered by z; indices depend on positions, so moving an item can renumber saved items.
+            int dx = Mathf.CeilToInt(x.transform.position.x) - Mathf.CeilToInt(y.transform.position.x);
             if (dx == 0)
-                return Mathf.CeilToInt(x.transform.position.z - y.transform.position.z);
+                return Mathf.CeilToInt(x.transform.position.z) - Mathf.CeilToInt(y.transform.position.z);
             return dx;
         });
         foreach (ItemCollectable item in allCollectables)
@@ -73,7 +73,7 @@ public class ItemCollectable : Collectable
         yield return new WaitForSeconds(Time.deltaTime);
 
         // Items without an index or already owned in the profile are hidden and disabled.
-        if (index == null || UserProfile.Current.CurrentLevel.HasItem(index.Value))
+        if (index == null || (UserProfile.Current.CurrentLevel != null && UserProfile.Current.CurrentLevel.HasItem(index.Value)))
         {
             GetComponent<SpriteRenderer>().color = Vector4.zero;
             enabled = false;

@@ -1,7 +1,9 @@
+using System;
 using System.IO;
 using System.Linq;
 using SQLite;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 1 and 13, and the rules of the save: checksums, ratings, items, questions, specials.</summary>
@@ -105,6 +107,30 @@ public class ProfileTests
 		Assert.False(level.HasItem(2));
 		Assert.Equal(1, level.ItemsCollected);
 		Assert.Equal(2, GameData.DB.Find<LInfo>(level.Scores.Single().LInfoId).ItemMask);
+	}
+
+	[Fact]
+	public void ItemsAreNumberedByWhereTheyLieWhateverOrderTheSceneMakesThemIn()
+	{
+		Func<Vector3[], int?[]> numbers = positions =>
+		{
+			Engine.RegisterScene(9, () =>
+			{
+				new GameObject("ItemCount", typeof(Text), typeof(CollectablesCounter));
+				foreach (var position in positions)
+				{
+					var item = new GameObject("Item", typeof(SpriteRenderer), typeof(Animator));
+					item.transform.position = position;
+					item.AddComponent<ItemCollectable>();
+				}
+			});
+			Play.Begin(9, p => p.SetCurrentLevel(1));
+			var items = UnityEngine.Object.FindObjectsOfType<ItemCollectable>();
+			return positions.Select(p => items.Single(i => i.transform.position.Equals(p)).CollectableItemIndex).ToArray();
+		};
+		var apart = new[] { new Vector3(0.5f, 0, 0), new Vector3(0, 0, 5) };
+		Assert.Equal(new int?[] { 1, 0 }, numbers(apart));
+		Assert.Equal(new int?[] { 0, 1 }, numbers(apart.Reverse().ToArray()));
 	}
 
 	[Fact]
