@@ -11,9 +11,8 @@ public class DelayedSetActive : MonoBehaviour {
     /// <param name="delayTime">Delay time.</param>
     public void ActivateOnDelay(float delayTime)
     {
-        // Coroutines stop on an inactive object, so activation must be started from an active
-        // object or it never runs.
-        StartCoroutine("DelayedActivate", delayTime);
+        // A coroutine can't start on an inactive object, but an invoke runs there too.
+        Invoke("DelayedActivate", delayTime);
     }
 
     /// <summary>
@@ -32,9 +31,8 @@ public class DelayedSetActive : MonoBehaviour {
 
     #region Private Methods
 
-    private IEnumerator DelayedActivate(float delayTime)
+    private void DelayedActivate()
     {
-        yield return new WaitForSeconds(delayTime);
         gameObject.SetActive(true);
     }
     private IEnumerator DelayedDeactivate(float delayTime)

@@ -223,6 +223,7 @@ public class QuizStoreTests
 		Play.Begin(Scenes.Quiz);
 		Assert.Equal(0, Play.Get<CanvasGroup>("ResultPanel").alpha);
 		Assert.False(Play.Get<Button>("MapButton").interactable);
+		var fiftyFifty = Play.Get<DelayedSetActive>("FiftyFiftyButton");
 		Play.Answer(true);
 		Assert.Null(GameObject.Find("FiftyFiftyButton"));
 		Assert.Null(GameObject.Find("RevealAnswerButton"));
@@ -232,6 +233,11 @@ public class QuizStoreTests
 		Play.Wait(0.6f);
 		Assert.Equal(1, Play.Get<CanvasGroup>("ResultPanel").alpha);
 		Assert.True(Play.Get<Button>("MapButton").interactable);
+		fiftyFifty.ActivateOnDelay(0.5f);
+		Play.Wait(0.4f);
+		Assert.Null(GameObject.Find("FiftyFiftyButton"));
+		Play.Wait(0.2f);
+		Assert.NotNull(GameObject.Find("FiftyFiftyButton"));
 		Play.Click("MapButton");
 		Assert.Equal(Scenes.Map, Application.loadedLevel);
 	}

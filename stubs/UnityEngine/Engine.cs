@@ -391,6 +391,7 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 		}
 
+		/// <summary>A rate below zero calls the method once.</summary>
 		internal static void InvokeRepeating(MonoBehaviour owner, string name, float delay, float rate)
 		{
 			invocations.Add(new Invocation { owner = owner, name = name, at = now + delay, rate = rate });
@@ -403,7 +404,10 @@ namespace UnityEngine
 			{
 				if (now + 1e-6 >= invocation.at)
 				{
-					invocation.at += Math.Max(invocation.rate, 1e-3);
+					if (invocation.rate < 0)
+						invocations.Remove(invocation);
+					else
+						invocation.at += Math.Max(invocation.rate, 1e-3);
 					Send(invocation.owner, invocation.name);
 				}
 			}

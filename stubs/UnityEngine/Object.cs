@@ -269,6 +269,8 @@ namespace UnityEngine
 		{
 			Engine.InvokeRepeating(this, methodName, time, repeatRate);
 		}
+
+		public void Invoke(string methodName, float time) { Engine.InvokeRepeating(this, methodName, time, -1); }
 	}
 
 	public sealed class Coroutine
