@@ -141,6 +141,32 @@ public class ControlInput : PauseBehaviour
 
 	void Update()
 	{
+		// A press or release shows for one frame only, and a frame may run no physics step, so
+		// they are read here as well, where every frame runs.
+		if(Input.touchCount > 0)
+		{
+			Touch fingerTouch = Input.GetTouch(0);
+
+			if(fingerTouch.phase == TouchPhase.Began)
+			{
+				startPosition = fingerTouch.position;
+				SetAnim(true);
+			}
+			else if(fingerTouch.phase == TouchPhase.Ended || fingerTouch.phase == TouchPhase.Canceled)
+			{
+				SetAnim(false);
+			}
+		}
+		else if(Input.GetMouseButtonDown(0))
+		{
+			startPosition = Input.mousePosition;
+			SetAnim(true);
+		}
+		else if(Input.GetMouseButtonUp(0))
+		{
+			SetAnim(false);
+		}
+
 		if(animator != null)
 		{
 			// Animation speed never drops below 0.75 even when standing still.
