@@ -139,10 +139,21 @@ public class TerrainTile : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Destroy is refused in edit mode, where the tile also runs, so there it destroys at once.
+    /// </summary>
+    static void DestroyInEitherMode (Object obj)
+    {
+        if (Application.isPlaying)
+            Object.Destroy (obj);
+        else
+            Object.DestroyImmediate (obj);
+    }
+
     void ApplySceneryIndex()
     {
         if (scenery != null)
-            Object.Destroy (scenery);
+            DestroyInEitherMode (scenery);
         scenery = SpawnObject (SceneryIndex, terrain.sceneryStore);
 
     }
@@ -164,7 +175,7 @@ public class TerrainTile : MonoBehaviour
     void ApplyCharacterIndex ()
     {
         if (character != null)
-            Object.Destroy (character);
+            DestroyInEitherMode (character);
         character = SpawnObject (CharacterIndex, terrain.characterStore);
     }
 
@@ -217,11 +228,13 @@ public class TerrainTile : MonoBehaviour
                     c.center = Vector3.up;
                     c.radius = 0.5f;
                 }
-                var o = gameObject.AddComponent<NavMeshObstacle> ();
+                var o = GetComponent<NavMeshObstacle> ();
+                if (o == null)
+                    o = gameObject.AddComponent<NavMeshObstacle> ();
                 o.carving = true;
             }
             else if (GetComponent<Collider>() != null)
-                Destroy (GetComponent<Collider> ());
+                DestroyInEitherMode (GetComponent<Collider> ());
             objectSpawned = true;
         }
 

@@ -286,14 +286,17 @@ namespace UnityEngine
 			var due = destroys.Where(d => d.Value <= now + 1e-6).ToArray();
 			destroys.RemoveAll(d => d.Value <= now + 1e-6);
 			foreach (var item in due)
+				DestroyNow(item.Key);
+		}
+
+		internal static void DestroyNow(Object target)
+		{
+			if (target is GameObject go)
+				DestroyObject(go);
+			else if (target is Component component && !(component is Transform) && !component.destroyed)
 			{
-				if (item.Key is GameObject go)
-					DestroyObject(go);
-				else if (item.Key is Component component && !(component is Transform) && !component.destroyed)
-				{
-					DestroyComponent(component);
-					component.gameObject.components.Remove(component);
-				}
+				DestroyComponent(component);
+				component.gameObject.components.Remove(component);
 			}
 		}
 

@@ -40,6 +40,8 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
 
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
