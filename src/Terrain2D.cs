@@ -108,9 +108,9 @@ public class Terrain2D : MonoBehaviour
 
         for (int i = 0; i < numSkyTiles; i++)
         {
-            if (i < skyTiles.Count)
-                skyTiles[i].transform.localPosition = p;
-            else skyTiles.Add (Instantiate (skyTile, p, Quaternion.identity));
+            if (i >= skyTiles.Count)
+                skyTiles.Add (Instantiate (skyTile, transform));
+            skyTiles[i].transform.localPosition = p;
             p.x += skyW;
         }
 

@@ -420,7 +420,7 @@ namespace UnityEngine
 
 		#region Instantiate
 
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent = null)
 		{
 			var source = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
@@ -429,7 +429,7 @@ namespace UnityEngine
 			deferAwake++;
 			try
 			{
-				copy = CloneTree(source, null, map);
+				copy = CloneTree(source, parent, map);
 				foreach (var pair in map.ToArray())
 				{
 					if (pair.Key is Component component && !(component is Transform))

@@ -56,6 +56,12 @@ namespace UnityEngine
 			return (T)Engine.Clone(original, position, rotation);
 		}
 
+		/// <summary>The clone keeps the original's local position, rotation and scale under the parent.</summary>
+		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		{
+			return (T)Engine.Clone(original, null, null, parent);
+		}
+
 		public static T FindObjectOfType<T>() where T : Object { return Engine.Find<T>().FirstOrDefault(); }
 
 		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.Find<T>().ToArray(); }
