@@ -53,6 +53,8 @@ public class GameEndSequence : MonoBehaviour {
     IEnumerator ShowStairway () {
 
         yield return new WaitForSeconds (1.0f);
+        if (stairway == null)
+            yield break;
         stairway.SetActive (true);
 
         float start = 0.0f, target = 1.0f;

@@ -44,11 +44,13 @@ public class StoreHNCounter : MonoBehaviour
 
     public void ScoreCountTo(int target)
     {
+        StopCoroutine("CountTo");
+        startScore = displayedScore;
         StartCoroutine("CountTo", target);
     }
 
     /// <summary>
-    /// Starting a new count while one is running makes both write displayedScore.
+    /// A new count stops the one running and starts from the value it showed.
     /// </summary>
     IEnumerator CountTo(int target)
     {
@@ -67,6 +69,7 @@ public class StoreHNCounter : MonoBehaviour
 
         // The next count starts from this target.
         startScore = target;
+        displayedScore = target;
         enabled = false;
         scoreDisplay.text = target.ToString("N0");
     }

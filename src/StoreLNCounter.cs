@@ -42,11 +42,13 @@ public class StoreLNCounter : MonoBehaviour {
 
     public void ScoreCountTo(int target)
     {
+        StopCoroutine("CountTo");
+        startScore = displayedScore;
         StartCoroutine("CountTo", target);
     }
 
     /// <summary>
-    /// Starting a new count while one is running makes both write displayedScore.
+    /// A new count stops the one running and starts from the value it showed.
     /// </summary>
     IEnumerator CountTo(int target)
     {
@@ -65,6 +67,7 @@ public class StoreLNCounter : MonoBehaviour {
 
         // The next count starts from this target.
         startScore = target;
+        displayedScore = target;
         enabled = false;
         scoreDisplay.text = target.ToString("N0");
     }

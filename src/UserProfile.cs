@@ -209,6 +209,7 @@ public class UserProfile : DBEntity<UProfile>
 		if(SpecialsMask != 0)
 		{
 			SpecialsMask = 0;
+			EquippedMask = 0;
 			SetDirty();
 		}
 	}
