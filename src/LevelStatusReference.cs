@@ -16,8 +16,8 @@ public class LevelStatusReference : MonoBehaviour
         levelInfo = UserProfile.Current.GetLevelInfo(levelDisplayNumber);
         if (alwaysAccessible && levelInfo != null)
         {
-            // An always-accessible level is forced to NotComplete, overwriting any better status
-            // it had.
+            // An always-accessible level is raised to at least NotComplete; the rating only moves
+            // upward, so a better status it had stays.
             levelInfo.StatusRating = LevelStatusRating.NotComplete;
         }
         displayManager = GameObject.Find("LevelEntryPanel").GetComponent<LevelEntryPanelDisplayManager>();

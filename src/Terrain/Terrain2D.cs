@@ -79,7 +79,7 @@ namespace Terrain {
 			}
 		}
 
-		Tile[] neighbours = new Tile[8]; // right, r-down, down, l-down, left, l-up, up, r-up
+		Tile[] neighbours = new Tile[8]; // l-down, left, l-up, up, r-up, right, r-down, down: the sides at odd indices
 		public void SetNeighbour(Tile n, int index) {
 			neighbours[index % neighbours.Length] = n;
 			if (n != null) {
