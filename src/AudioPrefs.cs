@@ -33,12 +33,12 @@ public class AudioPrefs : MonoBehaviour
                     // With music off the pref is set to on before the toggle is forced on, which
                     // also turns music back on.
                     PlayerPrefs.SetInt("MUSIC_ON", 1);
-                    int music = PlayerPrefs.GetInt("SFX_ON");
+                    int sfxPref = PlayerPrefs.GetInt("SFX_ON");
                     // SFX is zeroed around the toggle change and then restored, presumably so any
                     // sound tied to the toggle change is silenced.
                     PlayerPrefs.SetInt("SFX_ON", 0);
                     toggle.isOn = true;
-                    PlayerPrefs.SetInt("SFX_ON", music);
+                    PlayerPrefs.SetInt("SFX_ON", sfxPref);
                 }
                 break;
             case Preference.SFX_ON:
@@ -64,15 +64,15 @@ public class AudioPrefs : MonoBehaviour
             case Preference.MUSIC_ON:
                 // Flips between 1 and 0; a stored value other than 0 or 1 would give an
                 // out-of-range result.
-                int pref = 1 - PlayerPrefs.GetInt("MUSIC_ON");
-                PlayerPrefs.SetInt("MUSIC_ON", pref);
+                int musicPref = 1 - PlayerPrefs.GetInt("MUSIC_ON");
+                PlayerPrefs.SetInt("MUSIC_ON", musicPref);
                 // Listeners receive the new state only when someone is subscribed.
-                if (OnMusicPrefsEvent != null) OnMusicPrefsEvent(pref == 1);
+                if (OnMusicPrefsEvent != null) OnMusicPrefsEvent(musicPref == 1);
                 break;
             case Preference.SFX_ON:
-                int pref2 = 1 - PlayerPrefs.GetInt("SFX_ON");
-                PlayerPrefs.SetInt("SFX_ON", pref2);
-                if (OnSfxPrefsEvent != null) OnSfxPrefsEvent(pref2 == 1);
+                int sfxPref = 1 - PlayerPrefs.GetInt("SFX_ON");
+                PlayerPrefs.SetInt("SFX_ON", sfxPref);
+                if (OnSfxPrefsEvent != null) OnSfxPrefsEvent(sfxPref == 1);
                 break;
         }
     }
