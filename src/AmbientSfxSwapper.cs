@@ -23,7 +23,7 @@ public class AmbientSfxSwapper : MonoBehaviour {
 		if (level != null)
 				{
 			AudioSource source = GetComponent<AudioSource>();
-			int levelId = (level.LevelId);
+			int levelId = level.LevelId;
 			foreach(LevelAmbience lAmb in ambience)
 			{	
 				// Ranges are checked in order and the last match wins when they overlap; no match

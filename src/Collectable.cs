@@ -72,7 +72,7 @@ public class Collectable : MonoBehaviour
 			else
 			{
 				// Shift the object up by a fixed amount (try ot have it sit over things more
-				halfCanvasPos.y += 80f / (float)camera.pixelHeight;
+				halfCanvasPos.y += 80f / camera.pixelHeight;
 			}
 
 			viewportPos = viewportPos - halfCanvasPos;

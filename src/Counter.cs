@@ -46,17 +46,12 @@ public class Counter : MonoBehaviour, ISoulCounter
 
 	void UpdateCounter()
 	{
-		List<int> total = new List<int>();
 		var total_saved = CountForState(SoulState.Saved);
 		var total_souls_remaining_and_saves = CountForState(SoulState.Saved)+CountForState(SoulState.Neutral)+CountForState(SoulState.Collected)+CountForState(SoulState.Damned);
 		var souls_collected = CountForState(SoulState.Collected);
 		var souls_damned = CountForState(SoulState.Damned);
-		total.Add(total_saved);
-		total.Add(total_souls_remaining_and_saves);
-		total.Add(souls_collected);
-		total.Add(souls_damned);
 
 		// Placeholders are saved, all tracked states, collected, damned.
-		text.text = string.Format(format, total[0], total[1], total[2], total[3]);
+		text.text = string.Format(format, total_saved, total_souls_remaining_and_saves, souls_collected, souls_damned);
 	}
 }

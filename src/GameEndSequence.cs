@@ -70,7 +70,7 @@ public class GameEndSequence : MonoBehaviour {
     
     IEnumerator FadeOut() {
         yield return new WaitForSeconds (2.0f);
-		heavenlyCanvas.GetComponent<CanvasFader>().CanvasApplyAlpha (1.0f);
+		heavenlyCanvas.CanvasApplyAlpha (1.0f);
         uiDisplay.ShowUI(0.0f);
 
     }

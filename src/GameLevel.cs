@@ -190,7 +190,7 @@ public sealed class GameLevel : PauseBehaviour, ISoulCounter
 		{ 
 			get { return multiplier; }
 			// Values below 1 clamp to 1, so the total can never shrink or reach zero.
-			set { multiplier = (int)Mathf.Max(1, value); }
+			set { multiplier = Mathf.Max(1, value); }
 		}
 
 		public void SaveScore()

@@ -65,7 +65,7 @@ public class QuizScoreHandler : MonoBehaviour {
         {
             // Shows the balance plus the pending level total, which is expected to be banked by
             // the answer step.
-            displayedScore = UserProfile.Current.HighCurrencyCount + GameLevel.LastLevelCompleted.TotalScore; ;
+            displayedScore = UserProfile.Current.HighCurrencyCount + GameLevel.LastLevelCompleted.TotalScore;
             startScore = displayedScore;
             scoreDisplay.text = displayedScore.ToString("N0");
         }

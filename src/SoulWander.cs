@@ -34,7 +34,7 @@ public class SoulWander : PauseBehaviour {
 		soul = GetComponent<SoulCollectable>();
 		agent = GetComponent<NavMeshAgent>();
 		if (agent == null) {
-			agent = gameObject.AddComponent<NavMeshAgent>() as NavMeshAgent;
+			agent = gameObject.AddComponent<NavMeshAgent>();
 		}
 		agent.speed = MaxVelocity;
 		InvokeRepeating("SlowUpdate", 0, 1);

@@ -256,8 +256,8 @@ public class TerrainTile : MonoBehaviour
 
     GameObject SpawnObject(int index, TileObjectStore objectStore)
     {
-        var r = --index;
-        if (r >= 0 && index < objectStore.prefabs.Count)
+        index--;
+        if (index >= 0 && index < objectStore.prefabs.Count)
         {
             return GameObject.Instantiate (objectStore.prefabs[index], transform.position, Quaternion.identity);
         }
