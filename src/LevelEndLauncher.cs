@@ -64,9 +64,9 @@ public class LevelEndLauncher : MonoBehaviour
         levelRatingImage.UpdateImage((int)completionInfo.LevelInfo.GetCompletionStatus(completionInfo.SoulsSaved));
 
         var args = new List<string>();
-        // A CompletionRating of 2 or more counts as a pass; anything lower takes the failure
-        // layout.
-        if ((int)completionInfo.CompletionRating >= 2)
+        // A CompletionRating of Complete or better counts as a pass; anything lower takes the
+        // failure layout.
+        if (completionInfo.CompletionRating >= LevelStatusRating.Complete)
         {
             GameObject.Find("HNCount").GetComponent<InGameScoreCounter>().StopCoroutine("ScoreCountTo");
             // The counter animates towards the profile balance plus this level's score. For
