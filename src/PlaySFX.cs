@@ -15,8 +15,8 @@ public class PlaySFX : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        //播放SFX
-        //若SFX被开启，播放SFX
+        //Play SFX
+        //If SFX is switched on, play SFX
         if (PlayerPrefs.GetInt("SFX_ON") == 1 && audio.clip.isReadyToPlay)
         {
             audio.Play();

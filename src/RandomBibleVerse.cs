@@ -25,7 +25,7 @@ public class RandomBibleVerse : MonoBehaviour {
 		
 		// Splits on both line ends and drops empty lines, so CRLF files and a trailing newline give
 		// whole verses only.
-		lineArray = bibleVerseTextFile.text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //Creates array of strings using \n in your text document
+		lineArray = bibleVerseTextFile.text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //Creates array of strings, one per line of your text document
 		verse = lineArray[UnityEngine.Random.Range(0, lineArray.Length)];
 		return verse;
 	}

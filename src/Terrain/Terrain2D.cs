@@ -14,7 +14,7 @@ namespace Terrain {
 		}
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="Terrain2D+Tile"/> class.
+		/// Initializes a new instance of the <see cref="Tile"/> class.
 		/// </summary>
 		/// <param name="x">x coordinate in the terrain grid</param>
 		/// <param name="y">y coordinate in the terrain grid</param>
