@@ -65,8 +65,7 @@ public class StoreLNCounter : MonoBehaviour {
             yield return null;
         }
 
-        // The next count starts from this target.
-        startScore = target;
+        // The next count starts from this target, the value shown.
         displayedScore = target;
         enabled = false;
         scoreDisplay.text = target.ToString("N0");
